@@ -1,14 +1,7 @@
 using System;
 using System.Windows.Forms;
 using System.Drawing.Drawing2D;
-using DalleRex.Util;
-using DalleRex.Util.Log;
-using DalleRex.Controls.DataGrid ;
-using DalleRex.Controls.Calendar;
-using DalleRex.CommonData ;
-using DalleRex.Data;
-using DalleRex.Controls ;
-using DalleRex.Controls.Calendar.Events;
+using PrimeWorks.CommonData ;
 
 namespace SamRange
 {

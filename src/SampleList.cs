@@ -1,9 +1,6 @@
 using System;
 using System.Collections;
-using DalleRex.Util.Log;
-using DalleRex.CommonData;
-using DalleRex.Controls;
-using DalleRex.Controls.DataGrid;
+using PrimeWorks.CommonData;
 
 namespace SamRange
 {
@@ -19,11 +16,11 @@ namespace SamRange
 			this.mobjController = aobjSam;
 		}
 
-		public DalleRex.CommonData.BasePWObject this[int index]
+		public PrimeWorks.CommonData.BasePWObject this[int index]
 		{
 			get
 			{
-				return (DalleRex.CommonData.BasePWObject) List[index];
+				return (PrimeWorks.CommonData.BasePWObject) List[index];
 			}
 
 			set
@@ -36,7 +33,7 @@ namespace SamRange
 		/// Orders both ranges and then replaces any matching entry, so the stored item always ends
 		/// up last in the list. The passed object itself is changed.
 		/// </summary>
-		public int Add(DalleRex.CommonData.BasePWObject aobjPWObject)
+		public int Add(PrimeWorks.CommonData.BasePWObject aobjPWObject)
 		{
 			// Swaps a reversed selection, for example 10:00 to 09:00 becomes 09:00 to 10:00.
 			if(aobjPWObject.SelectedDataStart.CompareTo(aobjPWObject.SelectedDataEnd) >0)
@@ -66,7 +63,7 @@ namespace SamRange
 			return List.Add(aobjPWObject);
 		}
 
-		private void DeleteIfExists(DalleRex.CommonData.BasePWObject aobjPWObject)
+		private void DeleteIfExists(PrimeWorks.CommonData.BasePWObject aobjPWObject)
 		{
 			if(this.Contains(aobjPWObject))
 			{
@@ -77,12 +74,12 @@ namespace SamRange
 		/// <summary>
 		/// Unlike Add, this neither orders the ranges nor removes an entry with the same name.
 		/// </summary>
-		public void Insert(int index, DalleRex.CommonData.BasePWObject aobjPWObject)
+		public void Insert(int index, PrimeWorks.CommonData.BasePWObject aobjPWObject)
 		{
 			List.Insert(index, aobjPWObject);
 		}
 
-		public void Remove(DalleRex.CommonData.BasePWObject aobjPWObject)
+		public void Remove(PrimeWorks.CommonData.BasePWObject aobjPWObject)
 		{
 			// Compares FullName only, ignoring type, and removes just the first match.
 			for(int i=0;i<List.Count;++i)
@@ -95,11 +92,11 @@ namespace SamRange
 			}
 		}
 
-		public bool Contains(DalleRex.CommonData.BasePWObject aobjPWObject)
+		public bool Contains(PrimeWorks.CommonData.BasePWObject aobjPWObject)
 		{
 			bool lbln = false;
 
-			foreach(DalleRex.CommonData.BasePWObject lpwItem in List)
+			foreach(PrimeWorks.CommonData.BasePWObject lpwItem in List)
 			{
 				if(aobjPWObject.GetType() == lpwItem.GetType() && lpwItem.FullName == aobjPWObject.FullName)
 				{

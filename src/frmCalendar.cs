@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
-using DalleRex.CommonData;
+using PrimeWorks.CommonData;
 using System.Reflection;
 
 namespace SamRange
@@ -20,7 +20,7 @@ namespace SamRange
 		private System.ComponentModel.Container components = null;
 		private SampleGridControl mobjController = null;
 		private int mintCol;
-		private DalleRex.CommonData.BasePWObject mobjItem = null;
+		private PrimeWorks.CommonData.BasePWObject mobjItem = null;
 		private string mstrMember;
         private System.Windows.Forms.DateTimePicker dtpSel;
         private GroupBox grpCal;
@@ -92,7 +92,7 @@ namespace SamRange
 			}
 		}
 
-		public DalleRex.CommonData.BasePWObject Item
+		public PrimeWorks.CommonData.BasePWObject Item
 		{
 			get
 			{

@@ -49,13 +49,13 @@ namespace SamRange
                 {
                     calSel.SelectionStart = calSel.MinDate;
                     calSel.SelectionEnd = calSel.MinDate;
-                    dtpSel.Text = calSel.MinDate.ToString();
+                    dtpSel.Value = calSel.MinDate;
                 }
                 else
                 {
                     calSel.SelectionStart = ItemData;
                     calSel.SelectionEnd = ItemData;
-                    dtpSel.Text = ItemData.ToString();
+                    dtpSel.Value = ItemData;
                 }
                 this.Text = astrTitle;
                 this.grpCal.Text = string.Format("  {0}  -  {1}", this.mobjItem.DataStart.ToString("dd MMM yyyy"), this.mobjItem.DataEnd.ToString("dd MMM yyyy"));

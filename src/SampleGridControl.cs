@@ -1090,7 +1090,9 @@ namespace SamRange
                 // Left clicks inside a cell keep whatever menu was set before.
                 if (e.Button == MouseButtons.Right)
                 {
-                    SelectOnly(hiLoc.Row);
+                    // Deferred until the grid has handled the press itself, which under Mono
+                    // resets the selection after raising MouseDown.
+                    grdData.BeginInvoke(new MethodInvoker(() => SelectOnly(hiLoc.Row)));
                     grdData.ContextMenu = ctxLoc;
                 }
             }

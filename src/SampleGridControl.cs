@@ -786,6 +786,8 @@ namespace SamRange
                     grdData.CurrentRowIndex = 0;
                     // Calendars for the item are closed before it leaves the list.
                     RemoveCalItemClose(mlstLocs[j]);
+                    // Under Mono, rebinding keeps the grid's selection, so the row's goes first.
+                    grdData.UnSelect(j);
 
                     // Clear the SampleList
                     grdData.SetDataBinding(null, "");

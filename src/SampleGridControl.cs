@@ -723,6 +723,7 @@ namespace SamRange
                 new DataGridCellButtonClickEventHandler(HandleCellButtonClick);
             this.grdData.MouseDown += new MouseEventHandler(grdCol3.HandleMouseDown);
             this.grdData.MouseUp += new MouseEventHandler(grdCol3.HandleMouseUp);
+            this.grdData.Leave += new EventHandler(grdData_Leave);
 
             // Set visual properties
             grdData.GridLineColor = System.Drawing.SystemColors.ControlDark;
@@ -1117,6 +1118,18 @@ namespace SamRange
             }
         }
         #endregion private void grdData_KeyDown(object sender, KeyEventArgs e)
+
+        #region private void grdData_Leave(object sender, EventArgs e)
+        /// <summary>
+        /// An empty list is left unbound, but right after raising Leave, Mono's DataGrid ends the
+        /// edit of its list manager, which only a bound grid has, at a position that must exist.
+        /// A new empty list, whose position is none, is bound as the focus goes.
+        /// </summary>
+        private void grdData_Leave(object sender, EventArgs e)
+        {
+            if (grdData.DataSource == null) grdData.SetDataBinding(new SampleList(this), "");
+        }
+        #endregion private void grdData_Leave(object sender, EventArgs e)
 
         #endregion SampleGridControl Methods
 

@@ -406,6 +406,9 @@ namespace SamRange
         #region public void AddItem(BasePWObject a_objPWObject)
         public void Clear()
         {
+            // Under Mono, unbinding keeps the grid's selection; no row is -1, so none stays.
+            SelectOnly(-1);
+
             // Clear the data binding
             grdData.SetDataBinding(null, "");
 

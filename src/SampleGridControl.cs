@@ -406,8 +406,10 @@ namespace SamRange
         #region public void AddItem(BasePWObject a_objPWObject)
         public void Clear()
         {
-            // Under Mono, unbinding keeps the grid's selection; no row is -1, so none stays.
+            // Under Mono, unbinding keeps the grid's selection and its list's position, so both
+            // are reset while the rows are there. No row is -1, so none stays selected.
             SelectOnly(-1);
+            if (mlstLocs.Count > 0) grdData.BindingContext[mlstLocs].Position = 0;
 
             // Clear the data binding
             grdData.SetDataBinding(null, "");

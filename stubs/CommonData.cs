@@ -26,7 +26,6 @@ namespace PrimeWorks.CommonData
         Operation
     }
 
-    [Serializable]
     public class BasePWObject
     {
         public string Name { get; set; }
@@ -43,7 +42,6 @@ namespace PrimeWorks.CommonData
     /// An item of the host's own data. An event block keeps its EventDataBlockTypes under
     /// "EventDataType".
     /// </summary>
-    [Serializable]
     public class PWObject : BasePWObject
     {
         public Hashtable CustomValues { get; } = new Hashtable();
@@ -52,7 +50,6 @@ namespace PrimeWorks.CommonData
     /// <summary>
     /// An item held elsewhere, which brings its own dates.
     /// </summary>
-    [Serializable]
     public class RemotePWObject : BasePWObject
     {
         public EventDataBlockTypes EventDataBlockType { get; set; }

@@ -141,12 +141,14 @@ namespace SamRange
 
                 g.FillRectangle(backBrush, bounds);
 
-                DateTime val;
+                DateTime val = DateTime.MinValue;
+                object value;
                 try
                 {
-                    // The value must be a DateTime. DBNull or any other type fails the cast and is
-                    // wrapped below.
-                    val = (DateTime)GetColumnValueAtRow(source, rowNum);
+                    // The value must be a DateTime or DBNull, which is drawn as NullText. Any other
+                    // type fails the cast and is wrapped below.
+                    value = GetColumnValueAtRow(source, rowNum);
+                    if (!Convert.IsDBNull(value)) val = (DateTime)value;
                 }
                 catch (Exception ex)
                 {
@@ -161,7 +163,7 @@ namespace SamRange
                     strFormat = dgCol.Format;
                 }
 
-                string sval = val.ToString(strFormat);
+                string sval = Convert.IsDBNull(value) ? NullText : val.ToString(strFormat);
                 SizeF textSize = g.MeasureString(sval, dg.Font);
                 float textY = bounds.Y + ((bounds.Height - textSize.Height)/2);
 

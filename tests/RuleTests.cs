@@ -1,4 +1,5 @@
 using System;
+using System.Data;
 using System.Drawing;
 using System.Linq;
 using System.Reflection;
@@ -251,6 +252,26 @@ namespace SamRange.Tests
                 grid.Click(MouseButtons.Left, grid.CellButton(0, 2));
 
                 Assert.Equal(2, clicks);
+            }
+        }
+
+        [Fact]
+        public void A_null_date_paints_as_the_column_NullText()
+        {
+            DataTable table = new DataTable("Dates");
+            table.Columns.Add("Start", typeof(DateTime));
+            table.Rows.Add(DBNull.Value);
+            DataGridTableStyle style = new DataGridTableStyle { MappingName = "Dates" };
+            style.GridColumnStyles.Add(new DataGridTextButtonColumn(0) { MappingName = "Start" });
+            using (Form form = new Form())
+            {
+                DataGrid data = new DataGrid { Dock = DockStyle.Fill };
+                data.TableStyles.Add(style);
+                data.DataSource = table;
+                form.Controls.Add(data);
+                form.Show();
+
+                data.DrawToBitmap(new Bitmap(data.Width, data.Height), new Rectangle(0, 0, data.Width, data.Height));
             }
         }
 

@@ -167,7 +167,7 @@ namespace SamRange
                 SizeF textSize = g.MeasureString(sval, dg.Font);
                 float textY = bounds.Y + ((bounds.Height - textSize.Height)/2);
 
-                g.DrawString(sval, dg.Font, new SolidBrush(Color.FromKnownColor(KnownColor.WindowText)), bounds.X, textY);
+                g.DrawString(sval, dg.Font, foreBrush, bounds.X, textY);
                 Bitmap bm = _pressedRow == rowNum ? this._buttonFacePressed : this._buttonFace;
                 // The button's top lines up with the text's top.
                 g.DrawImage(bm, bounds.Right - bm.Width, (int)Math.Round(textY,0));

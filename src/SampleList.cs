@@ -51,10 +51,11 @@ namespace SamRange
 				aobjPWObject.DataEnd = ldtmptime;
 			}
 
+			// A selection reaching outside the full range is set back to the full range.
 			if(aobjPWObject.DataStart.CompareTo(aobjPWObject.SelectedDataStart) >0 || aobjPWObject.DataEnd.CompareTo(aobjPWObject.SelectedDataEnd) <0)
 			{
-				aobjPWObject.SelectedDataStart = aobjPWObject.SelectedDataStart;
-				aobjPWObject.SelectedDataEnd = aobjPWObject.SelectedDataEnd;
+				aobjPWObject.SelectedDataStart = aobjPWObject.DataStart;
+				aobjPWObject.SelectedDataEnd = aobjPWObject.DataEnd;
 			}
 
 			// An entry matches here only when it has the same runtime type and the same FullName.
@@ -81,10 +82,10 @@ namespace SamRange
 
 		public void Remove(PrimeWorks.CommonData.BasePWObject aobjPWObject)
 		{
-			// Compares FullName only, ignoring type, and removes just the first match.
+			// Matches as Contains does, on type and FullName, and removes just the first match.
 			for(int i=0;i<List.Count;++i)
 			{
-				if((List[i] as BasePWObject).FullName == aobjPWObject.FullName)
+				if(aobjPWObject.GetType() == List[i].GetType() && (List[i] as BasePWObject).FullName == aobjPWObject.FullName)
 				{
 					List.RemoveAt(i) ;
 					break ;

@@ -105,7 +105,7 @@ namespace SamRange.Tests
     }
 
     /// <summary>
-    /// SampleList: ordering on Add, replacing by type and FullName, removing by FullName.
+    /// SampleList: ordering on Add, replacing and removing by type and FullName.
     /// </summary>
     public class SampleListTests
     {
@@ -124,26 +124,32 @@ namespace SamRange.Tests
                          new[] { first.SelectedDataStart, first.SelectedDataEnd, first.DataStart, first.DataEnd });
 
             PWObject again = Item("A", ObjectType.LoggingFunction);
+            again.SelectedDataEnd = Day(12);
+            again.DataEnd = Day(9);
             RemotePWObject remote = new RemotePWObject { FullName = "Net.A" };
             list.Add(Item("B", ObjectType.LoggingFunction));
             list.Add(again);
             list.Add(remote);
             Assert.Equal(new BasePWObject[] { list[0], again, remote }, list.Cast<BasePWObject>());
             Assert.Equal("B", list[0].Name);
+            // A selection reaching outside the full range becomes the full range.
+            Assert.Equal(Day(9), again.SelectedDataEnd);
         }
 
         [Fact]
-        public void Remove_matches_the_FullName_alone()
+        public void Add_and_Remove_leave_an_item_of_another_type_with_the_same_FullName()
         {
             SampleList list = new SampleList(null);
             RemotePWObject remote = new RemotePWObject { FullName = "Net.A" };
-            PWObject local = Item("A", ObjectType.LoggingFunction);
+            PWObject again = Item("A", ObjectType.LoggingFunction);
             list.Add(remote);
-            list.Add(local);
+            list.Add(Item("A", ObjectType.LoggingFunction));
+            list.Add(again);
+            Assert.Equal(new BasePWObject[] { remote, again }, list.Cast<BasePWObject>());
 
             list.Remove(Item("A", ObjectType.Sensor));
 
-            Assert.Same(local, Assert.Single(list.Cast<BasePWObject>()));
+            Assert.Same(remote, Assert.Single(list.Cast<BasePWObject>()));
         }
     }
 

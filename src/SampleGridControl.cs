@@ -469,13 +469,14 @@ namespace SamRange
 
                 //col is width of name plus gap on left required for icon, 
                 //but can't be less than current
+                Graphics g = grdData.CreateGraphics();
                 grdCol1.Width = Math.Max(grdCol1.Width,
                                          (int)
-                                         (grdData.CreateGraphics()
-                                                 .MeasureString(
+                                         (g.MeasureString(
                                                      a_objPWObject.FullName,
                                                      grdData.Font).Width +
                                           grdCol1.IconWidth));
+                g.Dispose();
 
                 if (!a_blnSyvaVia)
                 {

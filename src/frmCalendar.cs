@@ -243,7 +243,7 @@ namespace SamRange
             {
                 // Only clicks on dates from DataStart to DataEnd, inclusive, count toward a double
                 // click.
-                if (hti.Time.CompareTo(this.mobjItem.DataStart) >= 0)
+                if (hti.Time.CompareTo(this.mobjItem.DataStart.Date) >= 0)
                 {
                     if (hti.Time.CompareTo(this.mobjItem.DataEnd) <= 0)
                     {

@@ -284,13 +284,12 @@ namespace SamRange
                 }
                 else
                 {
-                    Rectangle rec = new Rectangle(0, 0, 0, 0);
                     // GetCellBounds works in grid client coordinates. Moving the rectangle down by
                     // its height puts the calendar just under the cell.
-                    rec = this.grdData.GetCellBounds(e.RowIndex, e.ColIndex);
+                    Rectangle rec = this.grdData.GetCellBounds(e.RowIndex, e.ColIndex);
                     rec.Y += rec.Height;
 
-                    var lstrTitle = pwObject.Name;
+                    string lstrTitle = pwObject.Name;
 
                     // Long names are cut to keep the title short. A 25-character name becomes its
                     // first 20 characters plus "...".
@@ -302,14 +301,14 @@ namespace SamRange
                     // is treated as the end column.
                     if (e.ColIndex == 1)
                     {
-                        lstrTitle += $" {"-"} {resourceManager.GetString("srStartDate")}";
+                        lstrTitle += " - " + resourceManager.GetString("srStartDate");
                         // Name of the item property the calendar edits. It matches the mapping
                         // name of the column that was clicked.
                         lstrProperty = "SelectedDataStart";
                     }
                     else
                     {
-                        lstrTitle += $" {"-"} {resourceManager.GetString("srEndDate")}";
+                        lstrTitle += " - " + resourceManager.GetString("srEndDate");
                         lstrProperty = "SelectedDataEnd";
                     }
 

@@ -125,7 +125,7 @@ namespace SamRange
             {
                 try
                 {
-                    this.mobjProp.SetValue(this.mobjItem, (System.DateTime)value, null);
+                    this.mobjProp.SetValue(this.mobjItem, value, null);
                 }
                 catch (Exception ex)
                 {

@@ -46,8 +46,7 @@ namespace SamRange
                 // An index past the end of the list throws here, and the catch below leaves the
                 // cell unpainted.
                 Image theImage = _icons.Images[icIndex];
-                Rectangle background = new Rectangle(bounds.X, bounds.Y, bounds.Width, bounds.Height);
-                g.FillRectangle(backBrush, background); // make the iimage backcolor be the same as the cell
+                g.FillRectangle(backBrush, bounds); // make the image backcolor be the same as the cell
 
                 // now put the text in the right place
                 SizeF textSize = g.MeasureString("SITNAME", DataGridTableStyle.DataGrid.Font);
